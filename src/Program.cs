@@ -38,6 +38,7 @@ namespace UAC {
                     Thread.Sleep(100);
                     try {
                         process = Process.GetProcessById(launcherPID);
+                        process.Dispose();
                     } catch (ArgumentException) {
                         // Process has been closed
                         break;

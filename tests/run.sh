@@ -17,5 +17,16 @@ check "both files: replaced and started" replaced
 setup no-upd; uac; sleep 1
 check ".upd missing: nothing changes" '[ "$(cat MilaRenUpdater.exe)" = old ] && [ ! -e updater-ran ]'
 
+setup; sleep 3 & launcher=$!
+uac "/pid $launcher" & U=$!
+ok; sleep 1
+check "/pid N: waits while N runs" 'kill -0 $launcher && [ -e MilaRenUpdater.exe.upd ]'
+wait $U; rc=$?
+check "/pid N: ends after N exits, then replaces" '[ $rc = 0 ] && replaced'
+
+setup; uac "/pid abc" & U=$!
+ok && ok; boxes=$?; wait $U; rc=$?
+check "/pid abc: two boxes, no wait, replaced" '[ $boxes$rc = 00 ] && replaced'
+
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
