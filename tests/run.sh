@@ -9,7 +9,7 @@ check() { if eval "$2"; then pass=$((pass+1)); else fail=$((fail+1)); echo "FAIL
 setup() { cd "$(mktemp -d)"; echo old > MilaRenUpdater.exe; [ -n "$1" ] || cp "$stub" MilaRenUpdater.exe.upd; }
 uac() { timeout 20 mono "$exe" "$@"; }
 ok() { W=$(timeout 10 xdotool search --sync --onlyvisible --name '^OK$' | head -1); [ -n "$W" ] && sleep 0.5 && xdotool mousemove --window "$W" 5 5 click 1; }
-replaced() { timeout 5 sh -c 'until [ -e updater-ran ]; do sleep 0.1; done'; [ ! -e MilaRenUpdater.exe.upd ] && cmp -s MilaRenUpdater.exe "$stub"; }
+replaced() { timeout 5 sh -c 'until [ -e updater-ran ]; do sleep 0.1; done' && [ ! -e MilaRenUpdater.exe.upd ] && cmp -s MilaRenUpdater.exe "$stub"; }
 
 setup; uac
 check "both files: replaced and started" replaced
