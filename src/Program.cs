@@ -46,12 +46,11 @@ namespace UAC {
                 } while (process != null);
             }
 
-            // Both files must exist, so the delete and move happen together; otherwise nothing is
-            // replaced or started.
+            // Both files must exist; File.Replace swaps them in one step, so a failed move keeps the
+            // old updater. Otherwise nothing is replaced or started.
             if (File.Exists(updateExecutable) && File.Exists(updaterExecutable)) {
                 try {
-                    File.Delete(updaterExecutable);
-                    File.Move(updateExecutable, updaterExecutable);
+                    File.Replace(updateExecutable, updaterExecutable, null);
 
                     Process p = new Process();
                     p.StartInfo.FileName = updaterExecutable;
