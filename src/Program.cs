@@ -46,8 +46,8 @@ namespace UAC {
                 } while (process != null);
             }
 
-            // Both files must exist; File.Replace swaps them in one step, so a failed move keeps the
-            // old updater. Otherwise nothing is replaced or started.
+            // Both files must exist; File.Replace puts the .upd in the updater's place in one step, so a
+            // failed move keeps the old updater. Otherwise nothing is replaced or started.
             if (File.Exists(updateExecutable) && File.Exists(updaterExecutable)) {
                 try {
                     File.Replace(updateExecutable, updaterExecutable, null);
